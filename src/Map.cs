@@ -16,6 +16,7 @@ public class Map
     public enum activateAnim
     {
         StepGoUp,
-        StepGoBottomToMiddle
+        StepGoBottomToMiddle,
+        StepLevel0
     }
 }

@@ -15,6 +15,7 @@ public class MenuAudioTrigger : MonoBehaviour
             // whenever the player enters.
             transform.parent.GetComponent<AudioSource>().clip = myClip;
             transform.parent.GetComponent<AudioSource>().Play();
+            StartCoroutine(Transition());
         }
     }
 
