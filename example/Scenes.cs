@@ -168,10 +168,12 @@ public static class Scenes
         Box(musicBox);
         Add<ActivateParty>(musicBox, "music", Clip("party"),
             "confeti", new[] { Particles("Confetti1", musicBox.transform), Particles("Confetti2", musicBox.transform) });
+        var credits = Obj("Credits", canvas.transform, active: false);
+        Add<Image>(credits);
         Add<MainMenu>(Obj("MainMenu"),
             "portalList", portals, "diamondList", Children(null, "Diamond", 4, -10, 4, 26, false),
             "musicBox", musicBox.transform, "tutorialOutdoors", Obj("TutorialOutdoors", active: false).transform,
-            "diskColor", DiskMaterial, "endGameMusic", Clip("endGame"), "creditImg", Obj("Credits", canvas.transform, active: false).transform);
+            "diskColor", DiskMaterial, "endGameMusic", Clip("endGame"), "creditImg", credits.transform);
 
         foreach (var (name, color, x) in new[] { ("Yellow", Color.yellow, -4f), ("Blue", Color.cyan, -2f), ("Red", Color.red, 2f) })
         {
