@@ -105,7 +105,7 @@ namespace UnityEngine
                 float ex = MathF.Asin(sx);
                 float ey = MathF.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
                 float ez = MathF.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z));
-                float Wrap(float r) { float d = r * 180 / MathF.PI; return d < 0 ? d + 360 : d; }
+                float Wrap(float r) { float d = r * 180 / MathF.PI; return d < 0 ? d + 360 : d + 0f; }
                 return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
             }
         }
