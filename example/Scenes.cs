@@ -45,18 +45,19 @@ public static class Scenes
 
     static T Set<T>(T target, params object[] fields)
     {
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            var type = target.GetType();
-            FieldInfo f = null;
-            while (f == null && type != null)
-            {
-                f = type.GetField((string)fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                type = type.BaseType;
-            }
-            f.SetValue(target, fields[i + 1]);
-        }
+        for (int i = 0; i < fields.Length; i += 2) Field(target, (string)fields[i]).SetValue(target, fields[i + 1]);
         return target;
+    }
+
+    /// <summary>A serialized field of the object, private ones and those of its base types too.</summary>
+    public static FieldInfo Field(object target, string name)
+    {
+        for (var type = target.GetType(); type != null; type = type.BaseType)
+        {
+            var f = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (f != null) return f;
+        }
+        throw new System.ArgumentException($"{target.GetType().Name} has no field {name}");
     }
 
     static Collider Box(GameObject g, float sx = 1, float sy = 1, float sz = 1, bool trigger = false) =>

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -35,15 +34,7 @@ public class JobTests
     static bool Active(string name) => Obj(name).activeInHierarchy;
     static int Count(string name, string trigger) => Get<Animator>(name).triggers.Count(t => t == trigger);
 
-    static T Field<T>(object target, string name)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f != null) return (T)f.GetValue(target);
-        }
-        throw new ArgumentException(name);
-    }
+    static T Field<T>(object target, string name) => (T)Scenes.Field(target, name).GetValue(target);
 
     /// <summary>A disk as the player's throw makes it, in front of the spawn, after its first frame.</summary>
     static GameObject NewDisk()

@@ -81,10 +81,7 @@ namespace UnityEngine
             loading = true;
             try { scenes[name](); }
             finally { loading = false; }
-            foreach (var g in Objects.ToList())
-                if (!g.destroyed && g.activeInHierarchy)
-                    foreach (var c in g.components.ToList())
-                        if (!c.awoken) Wake(c);
+            WakeActive(Objects);
             SceneLoaded?.Invoke(name);
         }
 
@@ -106,12 +103,9 @@ namespace UnityEngine
             Time.time = (float)clock;
             Time.deltaTime = dt;
             foreach (var c in Behaviours(false).Where(c => !c.started)) { c.started = true; Send(c, "Start"); }
-            for (fixedClock += dt; fixedClock >= Time.fixedDeltaTime - 1e-6; fixedClock -= Time.fixedDeltaTime)
-            {
-                Time.deltaTime = Time.fixedDeltaTime;
-                Broadcast("FixedUpdate");
-                Time.deltaTime = dt;
-            }
+            Time.deltaTime = Time.fixedDeltaTime;
+            for (fixedClock += dt; fixedClock >= Time.fixedDeltaTime - 1e-6; fixedClock -= Time.fixedDeltaTime) Broadcast("FixedUpdate");
+            Time.deltaTime = dt;
             Broadcast("Update");
             foreach (var i in invokes.Where(i => i.at <= clock + 1e-6).ToList())
             {
@@ -135,6 +129,15 @@ namespace UnityEngine
         {
             foreach (var c in Behaviours(true))
                 if (!c.destroyed && c.enabled && c.gameObject.activeInHierarchy) Send(c, message);
+        }
+
+        /// <summary>Awake and OnEnable for the components not yet awoken of the active objects among these.</summary>
+        static void WakeActive(IEnumerable<GameObject> objects)
+        {
+            foreach (var g in objects.ToList())
+                if (!g.destroyed && g.activeInHierarchy)
+                    foreach (var c in g.components.ToList())
+                        if (!c.awoken) Wake(c);
         }
 
         internal static void Wake(Component c)
@@ -183,9 +186,7 @@ namespace UnityEngine
                 for (var t = c.GetType(); t != typeof(Component); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (f.GetValue(c) is Object o && map.TryGetValue(o, out var mapped)) f.SetValue(c, mapped);
-            if (IsLive(copy) && copy.activeInHierarchy)
-                foreach (var g in Subtree(copy).Where(g => g.activeInHierarchy).ToList())
-                    foreach (var c in g.components.ToList()) Wake(c);
+            if (IsLive(copy)) WakeActive(Subtree(copy));
             return (T)map[original];
         }
 
