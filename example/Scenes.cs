@@ -210,7 +210,7 @@ public static class Scenes
         return Prefab(chicken);
     }
 
-    /// <summary>Two steps: one activator, then two; the diamond is shown by the last step.</summary>
+    /// <summary>Two steps: two activators, then one; the diamond is shown by the last step.</summary>
     static void Level()
     {
         Rig(0, false, true);
@@ -219,14 +219,14 @@ public static class Scenes
             "yellowChickenPrefab", Chicken("YellowChicken").transform);
 
         var steps = Obj("Steps");
-        var step1 = Step(steps.transform, 1, 1, "Bridge1");
-        var step2 = Step(steps.transform, 2, 2, "DiamondFragment");
+        var step1 = Step(steps.transform, 1, 2, "Bridge1");
+        var step2 = Step(steps.transform, 2, 1, "DiamondFragment");
         var diamond = Engine.Find("DiamondFragment");
         Box(diamond);
         Add<DiamondFragment>(diamond);
         Add<ObjectActivation>(steps, "activationList", new List<Transform> { step1, step2 },
             "activationParticle", Prefab(Add<ParticleSystem>(Obj("ActivationParticle"))),
-            "finalStage", true, "finalStageChickenSpawner", new List<Transform> { spawner.transform });
+            "finalStageChickenSpawner", new List<Transform> { spawner.transform });
 
         var mapSteps = Obj("MapSteps");
         Add<Animator>(Obj("MapStep1", mapSteps.transform, -3, 0, 10));
@@ -234,7 +234,7 @@ public static class Scenes
         Add<GameManager>(Obj("GameManager"), "levelCompletedParticles", Particles("LevelCompletedParticles").transform,
             "currentMap", new Map
             {
-                mainObject = mapSteps.transform, objsCount = new List<int> { 1, 2 },
+                mainObject = mapSteps.transform, objsCount = new List<int> { 2, 1 },
                 sectedActivation = new[] { Map.activateAnim.StepGoBottomToMiddle, Map.activateAnim.StepLevel0 },
             });
 

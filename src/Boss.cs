@@ -74,7 +74,7 @@ public class Boss : MonoBehaviour
             maps[1].gameObject.SetActive(false);
             maps[2].gameObject.SetActive(true);
             CancelInvoke();
-            StopCoroutine(Attack2Rotation());
+            StopCoroutine("Attack2Rotation");
             animator.SetTrigger("BossAngry");
             StartCoroutine(TransitionMaps());
         }
@@ -214,7 +214,7 @@ public class Boss : MonoBehaviour
         // timer.
         if (actName.Equals("Attack2"))
         {
-            StartCoroutine(Attack2Rotation());
+            StartCoroutine("Attack2Rotation");
             return;
         }
         if (actName.Equals("Attack5"))

@@ -29,7 +29,7 @@ public class FollowPlayer : MonoBehaviour
     {
         if (player.GetComponent<PlayerController>().insideCar)
         {
-            transform.position = Vector3.Slerp(transform.position, player.position, 4.75f * Time.deltaTime);
+            transform.position = Vector3.Lerp(transform.position, player.position, 4.75f * Time.deltaTime);
         }
     }
 }

@@ -53,33 +53,29 @@ public class ObjectActivation : MonoBehaviour
     }
     void ShowStep(int stepNum)
     {
-        for (int i = 0; i < activationList[stepNum].childCount; i++)
+        for (int j = 0; j < activationList[stepNum].GetChild(0).childCount; j++)
         {
-            for (int j = 0; j < activationList[stepNum].GetChild(0).childCount; j++)
-            {
-                activationList[stepNum].GetChild(0).GetChild(j).GetChild(0).gameObject.SetActive(true);
-                // Every activator is told its step index and is expected to send that index back
-                // through AddActivationCounter.
-                activationList[stepNum].GetChild(0).GetChild(j).GetChild(0).gameObject.SendMessage("ActivationIndex", stepNum);
-                Instantiate(activationParticle, activationList[stepNum].GetChild(0).GetChild(j).GetChild(0).position, Quaternion.identity);
-            }
-            for (int k = 0; k < activationList[stepNum].GetChild(1).childCount; k++)
-            {
-                activationList[stepNum].GetChild(1).GetChild(k).gameObject.SetActive(false);
-            }
-            for (int k = 0; k < activationList[stepNum].GetChild(2).childCount; k++)
-            {
-                activationList[stepNum].GetChild(2).GetChild(k).gameObject.SetActive(true);
-            }
-
+            activationList[stepNum].GetChild(0).GetChild(j).GetChild(0).gameObject.SetActive(true);
+            // Every activator is told its step index and is expected to send that index back
+            // through AddActivationCounter.
+            activationList[stepNum].GetChild(0).GetChild(j).GetChild(0).gameObject.SendMessage("ActivationIndex", stepNum);
+            Instantiate(activationParticle, activationList[stepNum].GetChild(0).GetChild(j).GetChild(0).position, Quaternion.identity);
+        }
+        for (int k = 0; k < activationList[stepNum].GetChild(1).childCount; k++)
+        {
+            activationList[stepNum].GetChild(1).GetChild(k).gameObject.SetActive(false);
+        }
+        for (int k = 0; k < activationList[stepNum].GetChild(2).childCount; k++)
+        {
+            activationList[stepNum].GetChild(2).GetChild(k).gameObject.SetActive(true);
         }
 
     }
     public void AddActivationCounter(int index)
     {
-        // The spawners switch on when the second activation of a step arrives, i.e. when the
-        // counter moves from 1 to 2.
-        if (activationCounter == 1)
+        // In a final stage the spawners switch on when the second activation of a step arrives,
+        // i.e. when the counter moves from 1 to 2; otherwise only after the last step.
+        if (finalStage && activationCounter == 1)
         {
             foreach (var x in finalStageChickenSpawner)
             {

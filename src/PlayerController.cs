@@ -72,6 +72,10 @@ public class PlayerController : MonoBehaviour
                 {
                     transform.position = playerSpawnFirst.position;
                 }
+                else
+                {
+                    transform.position = playerSpawn.position;
+                }
             }
             else
             {
@@ -375,6 +379,7 @@ public class PlayerController : MonoBehaviour
             float distance = pos.y - hit.point.y;
             if (distance > 0.5f)
             {
+                floorLine.gameObject.SetActive(true);
                 floorShadow.gameObject.SetActive(true);
             }
             else

@@ -50,8 +50,7 @@ public class Portal : MonoBehaviour
             Invoke("OpenOutPortal", 1f);
         }
 
-        // The car is moved and turned, but its velocity is untouched and the exit is never
-        // reopened by this path.
+        // The car is moved and turned, but its velocity is untouched.
         if (other.name.Equals("Car"))
         {
             outPortal.GetComponent<Portal>().isClosed = true;
@@ -60,6 +59,7 @@ public class Portal : MonoBehaviour
             flashParticle.Emit(1);
             outPortal.GetComponent<Portal>().flashParticle.Emit(1);
             GetComponent<AudioSource>().PlayOneShot(portalSound);
+            Invoke("OpenOutPortal", 1f);
         }
     }
     void OpenOutPortal()

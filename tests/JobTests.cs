@@ -113,6 +113,7 @@ public class JobTests
         Assert.Equal(2, Count("Skin", "Jump"));
         Do("move Player 0 3 0", "wait 0.7", "press Jump", "wait 0.05");
         Assert.Equal(2, Count("Skin", "Jump"));
+        Assert.True(Active("FloorLine") && Active("FloorShadow(Clone)"));
 
         Do("enter Player Jumper", "enter Chicken Jumper");
         Assert.Equal(new Vector3(0, 12, 0), Get<Rigidbody>("Player").velocity);
@@ -163,9 +164,11 @@ public class JobTests
         Assert.Equal(Pos("PortalB"), Pos("Player"));
         Assert.True(Get<PlayerController>("Player").ThrowedByPortal);
 
-        Do("enter Car PortalA");
+        Do("wait 1.05", "enter Car PortalA");
         Assert.Equal(Pos("PortalB"), Pos("Car"));
         Assert.Equal(Obj("PortalB").transform.forward, Obj("Car").transform.forward);
+        Do("wait 1.05");
+        Assert.False(Get<Portal>("PortalB").isClosed);
     }
 
     [Fact]
@@ -193,25 +196,27 @@ public class JobTests
     {
         Start("1");
         Do("wait 0.05");
-        Assert.True(Active("Activator1_1") && Active("Gate1"));
+        Assert.True(Active("Activator1_1") && Active("Activator1_2") && Active("Gate1"));
         Assert.False(Active("Activator2_1") || Active("Bridge1"));
+        Assert.Equal(2, Engine.Objects.Count(g => g.name == "ActivationParticle(Clone)"));
         Assert.Equal("StepIdleBottom", Get<Animator>("MapStep1").state);
         Assert.Equal("StepIdle", Get<Animator>("MapStep2").state);
 
         var disk = NewDisk();
         Engine.Collide(disk, Obj("Activator1_1"));
-        Assert.True(Active("Bridge1") && Active("Activator2_1") && Active("Activator2_2") && Active("Gate2"));
-        Assert.False(Active("Gate1") || Active("Activator1_1"));
-        Assert.Equal("StepGoBottomToMiddle", Get<Animator>("MapStep1").state);
+        Assert.False(Active("Bridge1") || Active("Activator1_1"));
+        Assert.Equal("StepIdleBottom", Get<Animator>("MapStep1").state);
 
-        Engine.Collide(disk, Obj("Activator2_1"));
-        Assert.False(Active("DiamondFragment") || Active("YellowChickenSpawner"));
+        Engine.Collide(disk, Obj("Activator1_2"));
+        Assert.True(Active("Bridge1") && Active("Activator2_1") && Active("Gate2"));
+        Assert.False(Active("Gate1") || Active("DiamondFragment") || Active("YellowChickenSpawner"));
+        Assert.Equal("StepGoBottomToMiddle", Get<Animator>("MapStep1").state);
         Assert.Equal("StepIdle", Get<Animator>("MapStep2").state);
 
         var log = new StringWriter();
         var stdout = Console.Out;
         Console.SetOut(log);
-        try { Engine.Collide(disk, Obj("Activator2_2")); }
+        try { Engine.Collide(disk, Obj("Activator2_1")); }
         finally { Console.SetOut(stdout); }
         Assert.True(Active("DiamondFragment") && Active("YellowChickenSpawner"));
         Assert.False(Active("Gate2"));

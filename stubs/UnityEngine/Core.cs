@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -140,7 +141,15 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(IEnumerator routine) => Engine.coroutines.RemoveAll(c => c.owner == this && c.routine == routine);
+        /// <summary>Starts the script's routine of that name, so StopCoroutine can stop it by the name.</summary>
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var c = StartCoroutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null));
+            if (c != null) c.methodName = methodName;
+            return c;
+        }
+
+        public void StopCoroutine(string methodName) => Engine.coroutines.RemoveAll(c => c.owner == this && c.methodName == methodName);
         public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
         public static void print(object message) => Debug.Log(message);
     }
@@ -149,6 +158,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string methodName;
         internal double wakeAt;
         internal int frame;
     }

@@ -44,17 +44,7 @@ namespace UnityEngine
             return m <= maxDistanceDelta || m == 0 ? target : current + d / m * maxDistanceDelta;
         }
 
-        /// <summary>Turns the direction by the share t of the angle between a and b, and lerps the length.</summary>
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Math.Clamp(t, 0, 1);
-            float ma = a.magnitude, mb = b.magnitude;
-            if (ma < 1e-5f || mb < 1e-5f) return a + (b - a) * t;
-            Vector3 na = a / ma, nb = b / mb;
-            float angle = MathF.Acos(Math.Clamp(Dot(na, nb), -1, 1));
-            Vector3 dir = angle < 1e-4f ? na : (na * MathF.Sin((1 - t) * angle) + nb * MathF.Sin(t * angle)) / MathF.Sin(angle);
-            return dir.normalized * (ma + (mb - ma) * t);
-        }
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Math.Clamp(t, 0, 1);
     }
 
     public struct Vector2Int
