@@ -281,7 +281,7 @@ public class Boss : MonoBehaviour
                 transform.parent.position, finalPos, 1.5f * Time.deltaTime
             );
 
-            float distance = player.transform.position.z - transform.parent.transform.position.z;
+            float distance = player.position.z - transform.parent.position.z;
 
             // Catches the player once the boss is within 3 units behind them on z, or has passed
             // them: the player is stopped, loses its collider, and the run ends.

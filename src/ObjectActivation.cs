@@ -98,13 +98,11 @@ public class ObjectActivation : MonoBehaviour
                 // otherwise at the pivot.
                 if (x.GetComponent<Renderer>())
                 {
-                    Bounds b = x.GetComponent<Renderer>().bounds;
-                    pos = b.center;
+                    pos = x.GetComponent<Renderer>().bounds.center;
                 }
                 else if (x.GetComponent<Collider>())
                 {
-                    Bounds b = x.GetComponent<Collider>().bounds;
-                    pos = b.center;
+                    pos = x.GetComponent<Collider>().bounds.center;
                 }
                 Instantiate(activationParticle, pos, Quaternion.identity);
             }
@@ -114,13 +112,11 @@ public class ObjectActivation : MonoBehaviour
                 Vector3 pos = x.position;
                 if (x.GetComponent<Renderer>())
                 {
-                    Bounds b = x.GetComponent<Renderer>().bounds;
-                    pos = b.center;
+                    pos = x.GetComponent<Renderer>().bounds.center;
                 }
                 else if (x.GetComponent<Collider>())
                 {
-                    Bounds b = x.GetComponent<Collider>().bounds;
-                    pos = b.center;
+                    pos = x.GetComponent<Collider>().bounds.center;
                 }
                 Instantiate(activationParticle, pos, Quaternion.identity);
             }

@@ -26,11 +26,11 @@ public class PauseMenu : MonoBehaviour
     bool toggleScreen = true;
     void Start()
     {
-        float width = Screen.currentResolution.width;
-        float height = Screen.currentResolution.height;
+        int width = Screen.currentResolution.width;
+        int height = Screen.currentResolution.height;
 
-        fullscreen.x = (int)width;
-        fullscreen.y = (int)height;
+        fullscreen.x = width;
+        fullscreen.y = height;
 
         windowed.x = (int)(width * offset);
         windowed.y = (int)(height * offset);

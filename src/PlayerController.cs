@@ -223,17 +223,13 @@ public class PlayerController : MonoBehaviour
             {
                 if (hit.collider != null)
                 {
-                    Vector3 pos = hit.point;
-                    pos.y = transform.position.y;
                     targetRotPivot.position = hit.point;
                 }
             }
 
             Vector3 aimPoint = targetRotPivot.position;
             aimPoint.y = transform.position.y;
-            Vector3 v_2 = transform.position;
-            v_2.y = transform.position.y;
-            quat = Quaternion.LookRotation(aimPoint - v_2);
+            quat = Quaternion.LookRotation(aimPoint - transform.position);
 
 
             // Mouse aim turns the body only while standing still, so running keeps facing the move
@@ -252,13 +248,11 @@ public class PlayerController : MonoBehaviour
     void PlayerThrowDisk()
     {
         Vector3 targetRot = new Vector3(Input.GetAxisRaw("HorizontalRight"), 0f, Input.GetAxisRaw("VerticalRight")).normalized;
-        Vector3 dir = new Vector3(Input.GetAxisRaw("Horizontal"), 0f, Input.GetAxisRaw("Vertical")).normalized;
-        Vector3 targetRotPosition = targetRotPivot.position;
-        targetRotPosition = transform.position + targetRot;
+        Vector3 targetRotPosition = transform.position + targetRot;
 
         targetRotPosition.y = 0;
-        Vector3 v2 = transform.position;
-        v2.y = 0;
+        Vector3 flatPosition = transform.position;
+        flatPosition.y = 0;
 
         // Time.timeScale == 1 stops throws while the game is paused.
         if (hasDisk && Input.GetButtonDown("Fire1") && Time.timeScale == 1)
@@ -276,7 +270,7 @@ public class PlayerController : MonoBehaviour
                 if (usingMouse)
                 {
                     targetRotPosition = targetRotPivot.position;
-                    transform.rotation = Quaternion.LookRotation((targetRotPosition) - v2);
+                    transform.rotation = Quaternion.LookRotation(targetRotPosition - flatPosition);
                 }
               
                 diskThrowed = Instantiate(disk, diskPivot.position, diskPivot.rotation);
