@@ -238,7 +238,7 @@ public class Boss : MonoBehaviour
         float rot2 = 240;
 
         aSource.PlayOneShot(windstormSound);
-        transform.parent.eulerAngles = new Vector3(0,240,0);
+        transform.parent.eulerAngles = new Vector3(0, rot2, 0);
         while (transform.parent.eulerAngles.y > rot1)
         {
             // Ends early when a stage change reassigns actName.

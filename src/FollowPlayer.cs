@@ -9,7 +9,7 @@ public class FollowPlayer : MonoBehaviour
     {
         player = GameObject.FindGameObjectWithTag("Player").transform;
         transform.GetChild(0).eulerAngles = new Vector3(-36, 0, 0);
-        transform.eulerAngles = new Vector3(0, 0, 0);
+        transform.eulerAngles = Vector3.zero;
     }
 
     void FixedUpdate()

@@ -420,8 +420,8 @@ public class PlayerController : MonoBehaviour
             //ENVIAR DIR POR FIXED UPDATE
             if (!ThrowedByPortal || dir!=Vector3.zero)
             {
-                // 0.02 matches the default fixed step, so e.g. runSpeed 5 moves 0.1 per step.
-                rb.MovePosition(rb.position +new Vector3(dir.x,0,dir.z)*0.02f);
+                // One fixed step's worth, so e.g. runSpeed 5 moves 0.1 per 0.02 s step.
+                rb.MovePosition(rb.position +new Vector3(dir.x,0,dir.z)*Time.fixedDeltaTime);
             }
         }
         
