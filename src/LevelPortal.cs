@@ -37,8 +37,8 @@ public class LevelPortal : MonoBehaviour
         while (timer<4)
         {
             other.Rotate(other.up * 1000 * Time.deltaTime);
-            // At 0.3 units per second a scale of 1 reaches zero after about 3.3 seconds, inside
-            // the 4 second spin.
+            // The scale moves toward zero at 0.3 units per second along its diagonal, so a scale
+            // of 1 is down to about 0.3 when the 4 second spin ends.
             other.localScale = Vector3.MoveTowards(other.localScale, Vector3.zero, .3f * Time.deltaTime);
             timer += Time.deltaTime;
             yield return null;
