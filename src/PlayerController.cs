@@ -247,10 +247,6 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     void PlayerThrowDisk()
     {
-        Vector3 targetRot = new Vector3(Input.GetAxisRaw("HorizontalRight"), 0f, Input.GetAxisRaw("VerticalRight")).normalized;
-        Vector3 targetRotPosition = transform.position + targetRot;
-
-        targetRotPosition.y = 0;
         Vector3 flatPosition = transform.position;
         flatPosition.y = 0;
 
@@ -269,8 +265,7 @@ public class PlayerController : MonoBehaviour
                 handDisk.gameObject.SetActive(false);
                 if (usingMouse)
                 {
-                    targetRotPosition = targetRotPivot.position;
-                    transform.rotation = Quaternion.LookRotation(targetRotPosition - flatPosition);
+                    transform.rotation = Quaternion.LookRotation(targetRotPivot.position - flatPosition);
                 }
               
                 diskThrowed = Instantiate(disk, diskPivot.position, diskPivot.rotation);
