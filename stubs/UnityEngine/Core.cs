@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -144,7 +143,7 @@ namespace UnityEngine
         /// <summary>Starts the script's routine of that name, so StopCoroutine can stop it by the name.</summary>
         public Coroutine StartCoroutine(string methodName)
         {
-            var c = StartCoroutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null));
+            var c = StartCoroutine((IEnumerator)Engine.Method(GetType(), methodName).Invoke(this, null));
             if (c != null) c.methodName = methodName;
             return c;
         }

@@ -152,13 +152,20 @@ namespace UnityEngine
         internal static bool Send(Component c, string name, params object[] args)
         {
             var type = c.GetType();
-            if (!methods.TryGetValue((type, name), out var m))
-                methods[(type, name)] = m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .Where(x => x.Name == name && x.GetParameters().Length <= 1).OrderByDescending(x => x.GetParameters().Length).FirstOrDefault();
+            var m = Method(type, name);
             if (m == null) return false;
             try { m.Invoke(c, m.GetParameters().Length == 0 ? null : args.Take(1).ToArray()); }
             catch (TargetInvocationException e) { Console.Error.WriteLine($"{e.InnerException.GetType().Name} in {type.Name}.{name}: {e.InnerException.Message}"); }
             return true;
+        }
+
+        /// <summary>The script's method of that name with at most one parameter, private ones too; null when it has none.</summary>
+        internal static MethodInfo Method(Type type, string name)
+        {
+            if (!methods.TryGetValue((type, name), out var m))
+                methods[(type, name)] = m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Where(x => x.Name == name && x.GetParameters().Length <= 1).OrderByDescending(x => x.GetParameters().Length).FirstOrDefault();
+            return m;
         }
 
         internal static void Step(Coroutine c)
